@@ -29,9 +29,15 @@ public class Host
     {
         var host = new Host(Console.Out, "PlayerPrefs.txt");
         host.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
+        host.Run(Console.In);
+    }
+
+    /// <summary>Runs the commands until quit, exitGame or the end of input, then saves PlayerPrefs.</summary>
+    public void Run(TextReader input)
+    {
         string line;
-        while (!host.Done && (line = Console.ReadLine()) != null)
-            host.Do(line);
+        while (!Done && (line = input.ReadLine()) != null)
+            Do(line);
         PlayerPrefs.Save();
     }
 

@@ -9,14 +9,19 @@ using Xunit;
 public class Play
 {
     readonly StringWriter output = new StringWriter();
-    readonly Host host;
 
-    public Play(int scene, params (string key, string value)[] prefs)
+    public readonly Host Host;
+
+    public Play(int scene, params (string key, string value)[] prefs) : this(scene, null, prefs)
     {
-        host = new Host(output, null);
+    }
+
+    public Play(int scene, string prefsFile, (string key, string value)[] prefs)
+    {
+        Host = new Host(output, prefsFile);
         foreach (var (key, value) in prefs)
             PlayerPrefs.SetString(key, value);
-        host.Start(scene);
+        Host.Start(scene);
     }
 
     /// <summary>Runs the command lines and returns what they printed.</summary>
@@ -24,7 +29,25 @@ public class Play
     {
         int from = output.GetStringBuilder().Length;
         foreach (string line in lines)
-            host.Do(line);
+            Host.Do(line);
         return output.ToString().Substring(from);
+    }
+
+    /// <summary>Player n moves its stick for a moment.</summary>
+    public string Move(int n, string axis = "Horizontal") => Do($"axis {axis}P{n} 1", "wait 0.1", $"axis {axis}P{n} 0");
+
+    /// <summary>From the menu: players 1..n join, pick the mode and a character each.</summary>
+    public string ToMiniSelection(int players, string mode)
+    {
+        for (int n = 1; n <= players; n++)
+            Move(n);
+        Do("click play", "wait 0.1", "click " + mode, "click confirmSelection");
+        for (int n = 1; n <= players; n++)
+        {
+            Do("click " + Scenes.CharacterNames[n - 1]);
+            Move(n);
+            Do("click confirmCharacter", "wait 0.1");
+        }
+        return Do("show");
     }
 }

@@ -104,7 +104,7 @@ public class GameManagerPuzzle : MonoBehaviour
             if (!four) Destroy(player4Complete);
         }
         // Both arrays are sized to the players counted above, and SortPlayers fills one slot per
-        // scoreboard present, so the two must agree.
+        // player in the round, so the two agree.
         positions = new int[countPlayers];
         players = new string[countPlayers];
         SortPlayers();
@@ -412,26 +412,31 @@ public class GameManagerPuzzle : MonoBehaviour
         }
     }
     /// <summary>
-    /// Fills scores in P1..P4 order from the scoreboards present, sorts high to low and writes each
-    /// player's rank.
+    /// Fills scores in P1..P4 order for the players in the round (the scoreboards present, or the
+    /// tied players in sudden death), sorts high to low and writes each player's rank.
     /// </summary>
     public void SortPlayers()
     {
         int index = 0;
-        // P1 is always counted, so player1 and controlP1 must be present.
-        positions[index] = controlP1.count;
-        players[index++] = "P1";
-        if (scoreboardP2 != null) // If it's duo or quartet
+        // In sudden death only the flagged players are ranked: the arrays are sized to them, and the
+        // others' scoreboards are still present until their deferred Destroy.
+        bool all = PlayerPrefs.GetString("Sudden Death Puzzle") == "";
+        if (all || one)
+        {
+            positions[index] = controlP1.count;
+            players[index++] = "P1";
+        }
+        if (scoreboardP2 != null && (all || two)) // If it's duo or quartet
         {
             positions[index] = controlP2.count;
             players[index++] = "P2";
         }
-        if (scoreboardP3 != null)
+        if (scoreboardP3 != null && (all || three))
         {
             positions[index] = controlP3.count;
             players[index++] = "P3";
         }
-        if (scoreboardP4 != null)
+        if (scoreboardP4 != null && (all || four))
         {
             positions[index] = controlP4.count;
             players[index++] = "P4";

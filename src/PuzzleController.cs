@@ -62,9 +62,10 @@ public class PuzzleController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Runs when no sudden-death preference is stored, or when the manager's one flag is set.
-        // Otherwise this player is ignored entirely.
-        if (PlayerPrefs.GetString("Sudden Death Puzzle") == "" || manager.one)
+        // Runs when no sudden-death preference is stored, or when the manager's flag for this
+        // player (one for P1, two for P2, ...) is set. Otherwise this player is ignored entirely.
+        if (PlayerPrefs.GetString("Sudden Death Puzzle") == "" || playerName == "P1" && manager.one || playerName == "P2" && manager.two
+            || playerName == "P3" && manager.three || playerName == "P4" && manager.four)
         {
             // Free movement while no piece is waiting and pieces remain. Once solveStage is set or
             // all pieces are placed, the else branch takes over.

@@ -156,8 +156,8 @@ public class GameManagerShowdown : MonoBehaviour
             if (!three) Destroy(player3GO);
             if (!four) Destroy(player4GO);
         }
-        // Both arrays are sized to the player count, and SortPlayers fills one slot per present
-        // placement text, so those counts have to match or an index goes out of range.
+        // Both arrays are sized to the player count, and SortPlayers fills one slot per player in
+        // the round, so those counts match.
         positions = new int[countPlayers];
         players = new string[countPlayers];
         remain = countPlayers;
@@ -184,23 +184,28 @@ public class GameManagerShowdown : MonoBehaviour
     /// </summary>
     public void SortPlayers()
     {
-        // P1 is always entered; P2-P4 are entered only when their placement text exists, so a
-        // scene's UI decides who is ranked.
+        // P2-P4 are entered only when their placement text exists, so a scene's UI decides who is
+        // ranked; in sudden death only the flagged players are, as the arrays are sized to them and
+        // the others' placements are still present until their deferred Destroy.
         int p = 0;
-        positions[p] = controlP1.count;
-        players[p++] = "P1";
+        bool all = PlayerPrefs.GetString("Sudden Death Showdown") == "";
+        if (all || one)
+        {
+            positions[p] = controlP1.count;
+            players[p++] = "P1";
+        }
         //=================
-        if (placementP2 != null)
+        if (placementP2 != null && (all || two))
         {
             positions[p] = controlP2.count;
             players[p++] = "P2";
         }
-        if (placementP3 != null)
+        if (placementP3 != null && (all || three))
         {
             positions[p] = controlP3.count;
             players[p++] = "P3";
         }
-        if (placementP4 != null)
+        if (placementP4 != null && (all || four))
         {
             positions[p] = controlP4.count;
             players[p++] = "P4";
@@ -211,7 +216,7 @@ public class GameManagerShowdown : MonoBehaviour
         {
             for (int j = 0; j < positions.Length; ++j)
             {
-                if (positions[i] < positions[j])
+                if (positions[i] > positions[j])
                 {
                     int aux = positions[i];
                     positions[i] = positions[j];
@@ -376,12 +381,12 @@ public class GameManagerShowdown : MonoBehaviour
                     theFinalCountdown.gameObject.SetActive(true);
                     start = true;
 
-                    if (PlayerPrefs.GetString("Sudden Death Puzzle") == "") FindObjectOfType<AudioManager>().Play("Normal Game Song");
+                    if (PlayerPrefs.GetString("Sudden Death Showdown") == "") FindObjectOfType<AudioManager>().Play("Normal Game Song");
                     else FindObjectOfType<AudioManager>().Play("Sudden Death Song");
                 }
                 else if ((int) timer == 0)
                 {
-                    if (PlayerPrefs.GetString("Sudden Death Puzzle") == "") theFinalCountdown.text = "¡Vamoooooos!";
+                    if (PlayerPrefs.GetString("Sudden Death Showdown") == "") theFinalCountdown.text = "¡Vamoooooos!";
                     else theFinalCountdown.text = "¡A ganaaaaaaar!";
                 }
             }
@@ -421,7 +426,7 @@ public class GameManagerShowdown : MonoBehaviour
             // Plays the end-of-round sound once, not every frame.
             if (!doOnce)
             {
-                if (PlayerPrefs.GetString("Sudden Death Puzzle") == "") FindObjectOfType<AudioManager>().Stop("Normal Game Song");
+                if (PlayerPrefs.GetString("Sudden Death Showdown") == "") FindObjectOfType<AudioManager>().Stop("Normal Game Song");
                 else FindObjectOfType<AudioManager>().Stop("Sudden Death Song");
 
                 FindObjectOfType<AudioManager>().Play("Game Done");
@@ -476,7 +481,7 @@ public class GameManagerShowdown : MonoBehaviour
                 }
                 else if(repeatedScores > 2 && PlayerPrefs.GetString("Game Mode") == "Boss Fight")
                 {
-                    PlayerPrefs.SetString("Sudden Death Puzzle", auxString); //Sólo por boss fight
+                    PlayerPrefs.SetString("Sudden Death Showdown", auxString);
                     print("Muerte súbita entre " + auxString + " en Boss Fight");
                 }
                 else if (repeatedScores == 1 && PlayerPrefs.GetString("Game Mode") == "Duos Duel")

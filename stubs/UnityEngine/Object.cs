@@ -90,8 +90,6 @@ namespace UnityEngine
 
         public Transform transform => gameObject.transform;
 
-        public string tag => gameObject.tag;
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
         public T GetComponentInParent<T>()
@@ -104,8 +102,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
     }
 
     public class Behaviour : Component

@@ -83,12 +83,12 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space
+        None, Return, Escape, Space
     }
 
     public enum CursorLockMode
     {
-        None, Locked, Confined
+        None, Locked
     }
 
     public static class Time

@@ -8,8 +8,6 @@ public class PuzzleTests
     // The axis that takes the marker to the right slot, for pieces 1 to 4.
     static readonly string[] Slot = { "Horizontal{0} 1", "Horizontal{0} -1", "Vertical{0} 1", "Vertical{0} -1" };
 
-    static GameObject Find(string name) => Engine.Objects.First(o => o.name == name);
-
     static string Place(Play play, string player, int slot, float seconds = 1.1f)
     {
         return play.Do("axis " + string.Format(Slot[slot - 1], player), "wait " + seconds, "axis Horizontal" + player + " 0", "axis Vertical" + player + " 0");
@@ -47,12 +45,12 @@ public class PuzzleTests
     {
         var play = new Play(5);
         play.Do("axis VerticalP1 1", "wait 12");
-        Assert.Equal(0f, Find("P1").transform.position.z);
+        Assert.Equal(0f, Play.Find("P1").transform.position.z);
         play.Do("wait 2");
-        float z = Find("P1").transform.position.z;
+        float z = Play.Find("P1").transform.position.z;
         Assert.True(z > 5f);
         play.Do("touch PieceP1_1 GoalP1", "wait 1");
-        Assert.Equal(z, Find("P1").transform.position.z, 1);
+        Assert.Equal(z, Play.Find("P1").transform.position.z, 1);
     }
 
     [Fact]
@@ -96,9 +94,9 @@ public class PuzzleTests
     {
         var play = new Play(5);
         play.Do("wait 0.1");
-        Find("PieceP1_2").transform.position = new Vector3(0f, -3f, 0f);
+        Play.Find("PieceP1_2").transform.position = new Vector3(0f, -3f, 0f);
         play.Do("wait 0.1");
-        Assert.Equal(-1f, Find("PieceP1_2").transform.position.x);
+        Assert.Equal(-1f, Play.Find("PieceP1_2").transform.position.x);
     }
 
     [Theory]
@@ -117,8 +115,8 @@ public class PuzzleTests
         play.Do("wait 13.5");
         int[] count = counts.Split(' ').Select(int.Parse).ToArray();
         for (int n = 1; n <= 4; n++)
-            Find("P" + n).GetComponent<PuzzleController>().count = count[n - 1];
-        string end = play.Do("hold Space", "wait 11", "release Space", "wait 3.5", "show");
+            Play.Find("P" + n).GetComponent<PuzzleController>().count = count[n - 1];
+        string end = play.TimeOut();
         Assert.Equal(rematch, PlayerPrefs.GetString("Sudden Death Puzzle"));
         if (rematch == "")
             Assert.Contains("txtWinner: \"" + winner + "\"", end);

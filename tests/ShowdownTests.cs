@@ -4,9 +4,7 @@ using Xunit;
 
 public class ShowdownTests
 {
-    static GameObject Find(string name) => Engine.Objects.First(o => o.name == name);
-
-    static ShowdownController Player(int n) => Find("P" + n).GetComponent<ShowdownController>();
+    static ShowdownController Player(int n) => Play.Find("P" + n).GetComponent<ShowdownController>();
 
     [Fact]
     public void TheRoundCountsDownRunsTheClockAndPauses()
@@ -28,13 +26,13 @@ public class ShowdownTests
     {
         var play = new Play(7, ("Game Mode", "Free For All"));
         play.Do("axis VerticalP2 1", "wait 12.9");
-        Assert.Equal(-8f, Find("P2").transform.position.z);
+        Assert.Equal(-8f, Play.Find("P2").transform.position.z);
         play.Do("wait 1");
-        Assert.True(Find("P2").transform.position.z > -4f);
+        Assert.True(Play.Find("P2").transform.position.z > -4f);
         Player(2).count = 0;
-        float z = Find("P2").transform.position.z;
+        float z = Play.Find("P2").transform.position.z;
         play.Do("wait 1");
-        Assert.Equal(z, Find("P2").transform.position.z);
+        Assert.Equal(z, Play.Find("P2").transform.position.z);
     }
 
     [Fact]
@@ -99,7 +97,7 @@ public class ShowdownTests
         int[] count = lives.Split(' ').Select(int.Parse).ToArray();
         for (int n = 1; n <= 4; n++)
             Player(n).count = count[n - 1];
-        string end = play.Do("hold Space", "wait 11", "release Space", "wait 3.5", "show");
+        string end = play.TimeOut();
         Assert.Equal(rematch, PlayerPrefs.GetString("Sudden Death Showdown"));
         if (rematch == "")
             Assert.Contains("txtWinner: \"" + winner + "\"", end);
@@ -138,17 +136,17 @@ public class ShowdownTests
     {
         var play = new Play(7, ("Game Mode", "Solitaire"));
         play.Do("wait 14.1");
-        Assert.True(Find("spawner1").activeSelf);
-        Assert.False(Find("spawner2").activeSelf);
+        Assert.True(Play.Find("spawner1").activeSelf);
+        Assert.False(Play.Find("spawner2").activeSelf);
         Assert.DoesNotContain("Enemy(Clone)", play.Do("wait 4.8", "show"));
         Assert.Contains("spawner1/Enemy(Clone): at (-1", play.Do("wait 0.2", "show"));
         play.Do("wait 1");
-        Vector3 enemy = Find("Enemy(Clone)").transform.position;
+        Vector3 enemy = Play.Find("Enemy(Clone)").transform.position;
         Assert.True(enemy.z < 15f && enemy.z > 0f);
         Assert.Contains("player1/actualCount: \"Vidas: 2\"", play.Do("touch ShieldEnemy WeakPointP1", "wait 0.1", "show"));
         Assert.DoesNotContain("Enemy(Clone)", play.Do("touch ShieldP1 Enemy(Clone)", "wait 0.1", "show"));
         play.Do("hold Space", "wait 2", "release Space", "wait 0.1");
-        Assert.True(Find("spawner2").activeSelf);
-        Assert.False(Find("spawner3").activeSelf);
+        Assert.True(Play.Find("spawner2").activeSelf);
+        Assert.False(Play.Find("spawner3").activeSelf);
     }
 }

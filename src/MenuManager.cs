@@ -304,7 +304,7 @@ public class MenuManager : MonoBehaviour
                 {
                     // A player whose portrait is already black has claimed a character and cannot
                     // claim another.
-                    if (imgP1.color == Color.white)
+                    if (imgP1.color != Color.black)
                     {
                         projectedResultCharacter.text = "Este personaje es para P1";
                         projectedResultCharacter.color = Color.blue;
@@ -312,7 +312,7 @@ public class MenuManager : MonoBehaviour
                 }
                 else if (P2Activated() && p2.activeSelf)
                 {
-                    if (imgP2.color == Color.white)
+                    if (imgP2.color != Color.black)
                     {
                         projectedResultCharacter.text = "Este personaje es para P2";
                         projectedResultCharacter.color = Color.red;
@@ -320,7 +320,7 @@ public class MenuManager : MonoBehaviour
                 }
                 else if (P3Activated() && p3.activeSelf)
                 {
-                    if (imgP3.color == Color.white)
+                    if (imgP3.color != Color.black)
                     {
                         projectedResultCharacter.text = "Este personaje es para P3";
                         projectedResultCharacter.color = Color.green;
@@ -328,7 +328,7 @@ public class MenuManager : MonoBehaviour
                 }
                 else if (P4Activated() && p4.activeSelf)
                 {
-                    if (imgP4.color == Color.white)
+                    if (imgP4.color != Color.black)
                     {
                         projectedResultCharacter.text = "Este personaje es para P4";
                         projectedResultCharacter.color = Color.yellow;

@@ -89,6 +89,17 @@ public class MenuTests
         Assert.Equal("Roca", PlayerPrefs.GetString("Character P1"));
     }
 
+    [Fact]
+    public void APlayerWhoIdledOnTheModeScreenStillClaimsACharacter()
+    {
+        var play = new Play(1);
+        play.Move(1);
+        play.Do("click play", "wait 12", "click solitaire", "click confirmSelection", "wait 0.1", "click Rayo");
+        play.Move(1);
+        Assert.Contains("projectedResultCharacter: \"Este personaje es para P1\"", play.Do("show"));
+        Assert.Contains("miniSelection/startGame", play.Do("click confirmCharacter", "wait 0.1", "show"));
+    }
+
     [Theory]
     [InlineData(1, "Solitaire", 5)]
     [InlineData(2, "freeForAll", 4)]

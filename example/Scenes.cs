@@ -14,9 +14,12 @@ public static class Scenes
 {
     public static readonly string[] CharacterNames = { "Rayo", "Luna", "Roca", "Brisa" };
     static readonly Color[] PlayerColors = { Color.blue, Color.red, Color.green, Color.yellow };
+    /// <summary>The players the Showdown arena holds: those who joined when the menu started the game.</summary>
+    static int showdownPlayers;
 
     public static void Register()
     {
+        showdownPlayers = 4;
         Engine.Register(0, Title);
         Engine.Register(1, Menu);
         Engine.Register(2, () => Puzzle(4, 4));
@@ -68,9 +71,11 @@ public static class Scenes
         Btn("exitGame", mainMenu, null);
         // The portraits and join prompts stay on screen through every step of the menu.
         var given = new List<(string, object)>();
+        var portraits = new GameObject[4];
         for (int n = 1; n <= 4; n++)
         {
-            given.Add(("imgP" + n, Obj("p" + n, null, false).AddComponent<Image>()));
+            portraits[n - 1] = Obj("p" + n, null, false);
+            given.Add(("imgP" + n, portraits[n - 1].AddComponent<Image>()));
             Img("controls" + n, null, Color.white, false);
         }
         var neutral = new Sprite { name = "neutralRender" };
@@ -130,7 +135,11 @@ public static class Scenes
                 menu.MiniSelected(mini);
             });
         }
-        Btn("startGame", miniSelection, () => menu.StartGame());
+        Btn("startGame", miniSelection, () =>
+        {
+            showdownPlayers = portraits.Count(p => p.activeSelf);
+            menu.StartGame();
+        });
 
         Obj("volume", settingsPanel).AddComponent<Slider>().onValueChanged.AddListener(v => settings.SetVolume(v));
         Obj("resolutionDropdown", settingsPanel).AddComponent<Dropdown>().onValueChanged.AddListener(i => settings.SetResolution(i));
@@ -204,8 +213,8 @@ public static class Scenes
     {
         Arena();
         SOCharacter[] characters = Characters();
-        var bodies = new GameObject[4];
-        for (int n = 1; n <= 4; n++)
+        var bodies = new GameObject[showdownPlayers];
+        for (int n = 1; n <= showdownPlayers; n++)
         {
             var at = new Vector3(n % 2 == 1 ? -8f : 8f, 0f, n <= 2 ? -8f : 8f);
             var rig = Obj("player" + n + "GO");

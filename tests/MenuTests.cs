@@ -113,14 +113,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void ShowdownLoadsItsScene()
-    {
-        var play = new Play(1);
-        play.ToMiniSelection(1, "solitaire");
-        Assert.Contains("Escena 7 cargada", play.Do("click miniShowdown", "click startGame", "wait 3"));
-    }
-
-    [Fact]
     public void SettingsApplyAndAreKeptForTheNextStart()
     {
         string file = Path.GetTempFileName();

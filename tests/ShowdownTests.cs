@@ -59,22 +59,17 @@ public class ShowdownTests
     }
 
     [Fact]
-    public void APlayerAtZeroLivesIsOutAndTheLastStandingWins()
+    public void TwoPlayersFromTheMenuPlayAndTheLastStandingWins()
     {
-        var play = new Play(7, ("Game Mode", "Free For All"));
-        play.Do("wait 14");
-        GameManagerShowdown manager = Object.FindObjectOfType<GameManagerShowdown>();
-        for (int n = 2; n <= 4; n++)
-        {
-            for (int life = 0; life < 3; life++)
-                play.Do("touch ShieldP1 WeakPointP" + n, "wait 3.1");
-            Assert.Equal(5 - n, manager.remain);
-            if (n == 3)
-                Assert.Contains("player2/hitWarning", play.Do("show"));
-        }
-        Assert.Equal(0, Player(4).count);
-        play.Do("touch ShieldP1 WeakPointP4", "wait 0.1");
-        Assert.Equal(0, Player(4).count);
+        var play = new Play(1);
+        play.ToMiniSelection(2, "freeForAll");
+        play.Do("click miniShowdown", "click startGame", "wait 14");
+        Assert.DoesNotContain("player3GO", play.Do("show"));
+        for (int life = 0; life < 3; life++)
+            play.Do("touch ShieldP1 WeakPointP2", "wait 3.1");
+        Assert.Equal(0, Player(2).count);
+        play.Do("touch ShieldP1 WeakPointP2", "wait 0.1");
+        Assert.Equal(0, Player(2).count);
         string won = play.Do("wait 3", "show");
         Assert.Contains("txtWinner: \"Ganador:\\nP1\"", won);
         Assert.Contains("sound \"Winner Song\"", won);
@@ -132,10 +127,12 @@ public class ShowdownTests
     }
 
     [Fact]
-    public void InSolitaireSpawnersMakeEnemiesThatChaseAndFight()
+    public void OnePlayerFromTheMenuFightsTheEnemiesInSolitaireAndWins()
     {
-        var play = new Play(7, ("Game Mode", "Solitaire"));
-        play.Do("wait 14.1");
+        var play = new Play(1);
+        play.ToMiniSelection(1, "solitaire");
+        Assert.Contains("Escena 7 cargada", play.Do("click miniShowdown", "click startGame", "wait 14.3"));
+        Assert.DoesNotContain("player2GO", play.Do("show"));
         Assert.True(Play.Find("spawner1").activeSelf);
         Assert.False(Play.Find("spawner2").activeSelf);
         Assert.DoesNotContain("Enemy(Clone)", play.Do("wait 4.8", "show"));
@@ -148,5 +145,6 @@ public class ShowdownTests
         play.Do("hold Space", "wait 2", "release Space", "wait 0.1");
         Assert.True(Play.Find("spawner2").activeSelf);
         Assert.False(Play.Find("spawner3").activeSelf);
+        Assert.Contains("txtWinner: \"Ganador:\\nP1\"", play.TimeOut());
     }
 }

@@ -196,9 +196,10 @@ public class MenuManager : MonoBehaviour
         }
         else
         {
-            // The panel is reactivated every frame of the fade-out because the fade-in branch may
-            // have hidden it once alpha reached 0.
-            transitionPanel.gameObject.SetActive(true);
+            // The panel is reactivated on every frame of the fade-out until it is opaque, because
+            // the fade-in branch may have hidden it once alpha reached 0.
+            if (transitionPanel.color.a < 1)
+                transitionPanel.gameObject.SetActive(true);
             Color color = transitionPanel.color;
             if (color.a < 1)
             {
@@ -216,7 +217,7 @@ public class MenuManager : MonoBehaviour
                     LevelLoader temp = FindObjectOfType<LevelLoader>();
                     temp.LoadLevel(0);
                 }
-                else if (startGame)
+                else if (startGame && transitionPanel.gameObject.activeSelf)
                 {
                     transitionPanel.gameObject.SetActive(false);
                     // With startGame set, the chosen mini-game's scene loads here, only after the
@@ -268,7 +269,8 @@ public class MenuManager : MonoBehaviour
             pastGameMode = false;
             foreach (Image temp in allImagesPlayers)
             {
-                if (temp.color != Color.white)
+                // Only a claimed (black) portrait is reset, so the idle warning tint is kept.
+                if (temp.color == Color.black)
                     temp.color = Color.white;
             }
         }

@@ -21,10 +21,11 @@ public class Puzzle : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // A piece that falls below y = -2 is put back at its start position.
+        // A piece that falls below y = -2 is put back at its start position, at rest.
         if (this.transform.position.y < -2)
         {
             this.transform.position = initial;
+            GetComponent<Rigidbody>().velocity = Vector3.zero;
         }
     }
 

@@ -45,8 +45,7 @@ public class SettingsMenu : MonoBehaviour
         resolutionDropdown.value = PlayerPrefs.GetInt("Resolution Index"); 
         resolutionDropdown.RefreshShownValue(); 
 
-        // Applies the saved index through the fixed table in SetResolution; if the screen lacks a
-        // smaller size, the shown entry and the applied size can differ.
+        // Applies the size of the entry at the saved index, the one the dropdown shows.
         SetResolution(PlayerPrefs.GetInt("Resolution Index")); 
 
         qualityDropdown.value = PlayerPrefs.GetInt("Quality Index"); 
@@ -95,28 +94,28 @@ public class SettingsMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Index 0 maps to 1176 x 664 up to 4 for 1920 x 1080; any other index is saved but changes
-    /// nothing.
+    /// Applies the size that the dropdown lists at the index, so the shown entry is the size set;
+    /// an index outside the list is saved but changes nothing.
     /// </summary>
     public void SetResolution(int resolutionIndex) 
     { 
         PlayerPrefs.SetInt("Resolution Index", resolutionIndex); 
 
-        switch (resolutionIndex) 
+        switch (resolutionIndex >= 0 && resolutionIndex < resolutionDropdown.options.Count ? resolutionDropdown.options[resolutionIndex].text : "") 
         { 
-            case 0: 
+            case "1176 x 664": 
                 Screen.SetResolution(1176, 664, Screen.fullScreen); 
                 break;
-            case 1: 
+            case "1280 x 720": 
                 Screen.SetResolution(1280, 720, Screen.fullScreen); 
                 break;
-            case 2: 
+            case "1366 x 768": 
                 Screen.SetResolution(1366, 768, Screen.fullScreen); 
                 break;
-            case 3: 
+            case "1600 x 900": 
                 Screen.SetResolution(1600, 900, Screen.fullScreen); 
                 break;
-            case 4: Screen.SetResolution(1920, 1080, Screen.fullScreen); 
+            case "1920 x 1080": Screen.SetResolution(1920, 1080, Screen.fullScreen); 
                 break;
         }    
     }

@@ -16,7 +16,11 @@ public class MenuTests
         Assert.Contains("p1: image", joined);
         Assert.Contains("p2: image", joined);
         Assert.Contains("controls3: image", joined);
-        string p2Left = play.Do("wait 61", "show");
+        // Past 50 s idle the last one's portrait blinks red.
+        string warned = play.Do("wait 50.5", "show");
+        Assert.Contains("p1: image RGBA(1.00, 1.00, 1.00, 1.00)", warned);
+        Assert.Contains("p2: image RGBA(1.00, 0.5", warned);
+        string p2Left = play.Do("wait 10.5", "show");
         Assert.Contains("p1: image", p2Left);
         Assert.DoesNotContain("p2:", p2Left);
         Assert.DoesNotContain("p1:", play.Do("wait 60", "show"));

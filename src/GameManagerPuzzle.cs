@@ -392,9 +392,11 @@ public class GameManagerPuzzle : MonoBehaviour
             else
             {
                 #region Other Player Test
+#if UNITY_EDITOR
                 if (Input.GetKey(KeyCode.Space))                
                     countdown -= Time.deltaTime * 35;
                 else
+#endif
                     countdown -= Time.deltaTime;
                 #endregion
                 Cursor.lockState = CursorLockMode.Locked;

@@ -652,12 +652,14 @@ public class GameManagerShowdown : MonoBehaviour
             }
             else
             {
+#if UNITY_EDITOR
                 if (Input.GetKey(KeyCode.Space))
                 {
-                    // Holding Space runs the clock 35 times faster.
+                    // In the editor, holding Space runs the clock 35 times faster for testing.
                     countdown -= Time.deltaTime * 35;
                 }
                 else
+#endif
                 {
                     countdown -= Time.deltaTime;
                 }

@@ -257,9 +257,9 @@ public class PuzzleController : MonoBehaviour
     {
         if (collision.gameObject.CompareTag("Puzzle"))
         {
-            // Pushes the touched piece using this player's velocity as a local-space force. Faster
+            // Pushes the touched piece using this player's velocity as a world-space force. Faster
             // contact gives a stronger push.
-            collision.rigidbody.AddRelativeForce(this.GetComponent<Rigidbody>().velocity);
+            collision.rigidbody.AddForce(this.GetComponent<Rigidbody>().velocity);
         }
     }
 }

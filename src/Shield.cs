@@ -103,7 +103,9 @@ public class Shield : MonoBehaviour
                     if (parentPlayer != other.gameObject) Destroy(other.gameObject);
                     break;
             }
-            if (auxPlayer != null) FindObjectOfType<ShowdownController>().HitCollision(auxPlayer.GetComponent<Rigidbody>());
+            // The shield's own player gives the push; an enemy's shield has none, so the first player
+            // found gives it.
+            if (auxPlayer != null) (parentPlayer != null ? parentPlayer : FindObjectOfType<ShowdownController>()).HitCollision(auxPlayer.GetComponent<Rigidbody>());
             // Any contact while active starts recovery, even when no damage was done.
             regeneration = true;
         }

@@ -71,8 +71,7 @@ public class ShowdownController : MonoBehaviour
     }
 
     /// <summary>
-    /// Pushes the other body with ten times this body's velocity, applied in the other body's local
-    /// axes.
+    /// Pushes the other body with ten times this body's velocity, in world axes.
     /// </summary>
-    public void HitCollision(Rigidbody playerCollided) { playerCollided.AddRelativeForce(GetComponent<Rigidbody>().velocity * 10f); }
+    public void HitCollision(Rigidbody playerCollided) { playerCollided.AddForce(GetComponent<Rigidbody>().velocity * 10f); }
 }

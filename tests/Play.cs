@@ -36,8 +36,8 @@ public class Play
 
     public static GameObject Find(string name) => Engine.Objects.First(o => o.name == name);
 
-    /// <summary>Runs the clock out fast, then past the winner reveal.</summary>
-    public string TimeOut() => Do("hold Space", "wait 11", "release Space", "wait 3.5", "show");
+    /// <summary>Runs the six-minute clock out, then past the winner reveal.</summary>
+    public string TimeOut() => Do("wait 364.7", "show");
 
     /// <summary>Player n moves its stick for a moment.</summary>
     public string Move(int n, string axis = "Horizontal") => Do($"axis {axis}P{n} 1", "wait 0.1", $"axis {axis}P{n} 0");

@@ -22,12 +22,13 @@ public class PuzzleTests
         string running = play.Do("wait 1", "show");
         Assert.Contains("timerLeftP2: \"06:00\"", running);
         Assert.Contains("sound \"Normal Game Song\"", running);
-        Assert.Contains("timerLeftP1: \"05:25\"", play.Do("hold Space", "wait 1", "release Space", "show"));
+        // Holding Space leaves the clock at its pace.
+        Assert.Contains("timerLeftP1: \"05:59\"", play.Do("hold Space", "wait 1", "release Space", "show"));
         string paused = play.Do("hold Escape", "wait 0.1", "release Escape", "wait 5", "show");
         Assert.Contains("pauseMenu/btnResume", paused);
         Assert.DoesNotContain("timerLeftP1", paused);
         string resumed = play.Do("click btnResume", "wait 0.1", "show");
-        Assert.Contains("timerLeftP1: \"05:25\"", resumed);
+        Assert.Contains("timerLeftP1: \"05:59\"", resumed);
         Assert.DoesNotContain("btnResume", resumed);
     }
 

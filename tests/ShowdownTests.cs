@@ -14,11 +14,12 @@ public class ShowdownTests
         string running = play.Do("wait 2", "show");
         Assert.Contains("timerLeftP4: \"06:00\"", running);
         Assert.Contains("sound \"Normal Game Song\"", running);
-        Assert.Contains("timerLeftP1: \"05:25\"", play.Do("hold Space", "wait 1", "release Space", "show"));
+        // Holding Space leaves the clock at its pace.
+        Assert.Contains("timerLeftP1: \"05:59\"", play.Do("hold Space", "wait 1", "release Space", "show"));
         string paused = play.Do("hold Escape", "wait 0.1", "release Escape", "wait 5", "show");
         Assert.Contains("pauseMenu/btnResume", paused);
         Assert.DoesNotContain("placementP1", paused);
-        Assert.Contains("timerLeftP1: \"05:25\"", play.Do("click btnResume", "wait 0.1", "show"));
+        Assert.Contains("timerLeftP1: \"05:59\"", play.Do("click btnResume", "wait 0.1", "show"));
     }
 
     [Fact]
@@ -56,6 +57,11 @@ public class ShowdownTests
         Assert.DoesNotContain("hitWarning", play.Do("wait 1", "show"));
         // Its own shield never hurts a player.
         Assert.Contains("player1/actualCount: \"Vidas: 3\"", play.Do("touch ShieldP1 WeakPointP1", "wait 0.1", "show"));
+        // The hit player, turned, is pushed along the motion of the shield's own player.
+        play.Move(2);
+        Play.Find("P3").GetComponent<Rigidbody>().velocity = new Vector3(1f, 0f, 0f);
+        play.Do("touch ShieldP3 WeakPointP2");
+        Assert.Equal("(10.00, 0.00, 0.00)", Play.Find("P2").GetComponent<Rigidbody>().velocity.ToString());
     }
 
     [Fact]
@@ -142,7 +148,7 @@ public class ShowdownTests
         Assert.True(enemy.z < 15f && enemy.z > 0f);
         Assert.Contains("player1/actualCount: \"Vidas: 2\"", play.Do("touch ShieldEnemy WeakPointP1", "wait 0.1", "show"));
         Assert.DoesNotContain("Enemy(Clone)", play.Do("touch ShieldP1 Enemy(Clone)", "wait 0.1", "show"));
-        play.Do("hold Space", "wait 2", "release Space", "wait 0.1");
+        play.Do("wait 60");
         Assert.True(Play.Find("spawner2").activeSelf);
         Assert.False(Play.Find("spawner3").activeSelf);
         Assert.Contains("txtWinner: \"Ganador:\\nP1\"", play.TimeOut());

@@ -10,8 +10,8 @@ namespace UnityEngine
 
         public Vector3 velocity;
 
-        // The force, turned into the body's local axes, is added to the velocity.
-        public void AddRelativeForce(Vector3 force) => velocity += transform.Rotated(force);
+        // The force, in world axes, is added to the velocity.
+        public void AddForce(Vector3 force) => velocity += force;
     }
 
     public class CharacterController : Component

@@ -77,41 +77,41 @@ public class AudioManager : MonoBehaviour
     /// a sweep from -1 to 1 takes about 6 seconds. Otherwise the pan returns to center.
     /// </summary>
     void Update() {
-        Sound buffer = System.Array.Find(sounds, sound => sound.name == "Theme Song");
-        Sound buffer2 = System.Array.Find(sounds, sound => sound.name == "Normal Game Song");
-        Sound buffer3 = System.Array.Find(sounds, sound => sound.name == "Sudden Death Song");
+        Sound themeSong = System.Array.Find(sounds, sound => sound.name == "Theme Song");
+        Sound normalGameSong = System.Array.Find(sounds, sound => sound.name == "Normal Game Song");
+        Sound suddenDeathSong = System.Array.Find(sounds, sound => sound.name == "Sudden Death Song");
 
-        if (buffer != null) {
+        if (themeSong != null) {
 
             if (PlayerPrefs.GetInt("8D Effect") == 1) {
                 // All three tracks share the direction field, so a track reaching an edge also
                 // reverses the sweep of the others.
-                if (buffer.source.panStereo <= -1) direction = 1;
-                else if (buffer.source.panStereo >= 1) direction = -1;
+                if (themeSong.source.panStereo <= -1) direction = 1;
+                else if (themeSong.source.panStereo >= 1) direction = -1;
 
-                buffer.source.panStereo += Time.deltaTime * direction / 3;
+                themeSong.source.panStereo += Time.deltaTime * direction / 3;
             }
-            else { buffer.source.panStereo = 0; }
+            else { themeSong.source.panStereo = 0; }
         }
 
-        if (buffer2 != null) {
+        if (normalGameSong != null) {
             if (PlayerPrefs.GetInt("8D Effect") == 1) {
-                if (buffer2.source.panStereo <= -1) direction = 1;
-                else if (buffer2.source.panStereo >= 1) direction = -1;
+                if (normalGameSong.source.panStereo <= -1) direction = 1;
+                else if (normalGameSong.source.panStereo >= 1) direction = -1;
 
-                buffer2.source.panStereo += Time.deltaTime * direction / 3;
+                normalGameSong.source.panStereo += Time.deltaTime * direction / 3;
             }
-            else { buffer2.source.panStereo = 0; }
+            else { normalGameSong.source.panStereo = 0; }
         }
 
-        if (buffer3 != null) {
+        if (suddenDeathSong != null) {
             if (PlayerPrefs.GetInt("8D Effect") == 1) {
-                if (buffer3.source.panStereo <= -1) direction = 1;
-                else if (buffer3.source.panStereo >= 1) direction = -1;
+                if (suddenDeathSong.source.panStereo <= -1) direction = 1;
+                else if (suddenDeathSong.source.panStereo >= 1) direction = -1;
 
-                buffer3.source.panStereo += Time.deltaTime * direction / 3;
+                suddenDeathSong.source.panStereo += Time.deltaTime * direction / 3;
             }
-            else { buffer3.source.panStereo = 0; }
+            else { suddenDeathSong.source.panStereo = 0; }
         }
     }
 }

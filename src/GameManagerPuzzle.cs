@@ -452,12 +452,12 @@ public class GameManagerPuzzle : MonoBehaviour
             {
                 if (positions[i] > positions[j])
                 {
-                    int test = positions[i];
+                    int aux = positions[i];
                     positions[i] = positions[j];
-                    positions[j] = test;
-                    string test2 = players[i];
+                    positions[j] = aux;
+                    string auxPlayers = players[i];
                     players[i] = players[j];
-                    players[j] = test2;
+                    players[j] = auxPlayers;
                 }
             }
         }

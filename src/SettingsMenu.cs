@@ -16,7 +16,7 @@ public class SettingsMenu : MonoBehaviour
     { 
         // Strips refresh rate so entries that differ only in refresh rate collapse into one
         // resolution before filtering.
-        resolutions = Screen.resolutions.Select(resolutions => new Resolution { width = resolutions.width, height = resolutions.height }).Distinct().ToArray(); 
+        resolutions = Screen.resolutions.Select(resolution => new Resolution { width = resolution.width, height = resolution.height }).Distinct().ToArray(); 
 
         resolutionDropdown.ClearOptions(); 
 
